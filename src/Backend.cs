@@ -103,20 +103,10 @@ namespace FileCam_Console
             // be at least that long even when the name is shorter.
             byte[] convbuf = new byte[CAPTURE_DEVICE_NAME_LEN];
             Marshal.Copy(ptr, convbuf, 0, CAPTURE_DEVICE_NAME_LEN);
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < CAPTURE_DEVICE_NAME_LEN; i++)
-            {
-                // Stops at the first NUL; a name filling all 120 bytes without one is cut off at
-                // 120 characters.
-                if (convbuf[i] == 0)
-                {
-                    break;
-                }
-                // Each byte becomes one char directly, so only single-byte ASCII names come
-                // through unchanged; multibyte UTF-8 names are garbled.
-                sb.Append((char)convbuf[i]);
-            }
-            return sb.ToString();
+            // The name is UTF-8 up to the first NUL; a name filling all 120 bytes without one is
+            // cut off at 120 bytes.
+            int length = Array.IndexOf(convbuf, (byte)0);
+            return Encoding.UTF8.GetString(convbuf, 0, length < 0 ? CAPTURE_DEVICE_NAME_LEN : length);
         }
     }
 }

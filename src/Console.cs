@@ -305,7 +305,7 @@ namespace FileCam_Console
             }
             else
             {
-                if (liveState == LiveState.NotLive) Unplug();
+                if (liveState == LiveState.Live) Unplug();
             }
         }
 
