@@ -189,6 +189,12 @@ void FCCon_Unplug(void)
     live = 0;
 }
 
+void FCCon_UnloadFile(void)
+{
+    file_loaded = file_playing = 0;
+    file_length_ms = file_base_ms = 0;
+}
+
 /* 0: plays fully; 1: the audio has no decoder; 2: the video has none; negative: not media. */
 int FCCon_LoadFile(const char *filename)
 {
@@ -196,8 +202,7 @@ int FCCon_LoadFile(const char *filename)
     int video = 0, audio = 0, video_ok = 0, audio_ok = 0, result;
     unsigned i;
 
-    file_loaded = file_playing = 0;
-    file_length_ms = file_base_ms = 0;
+    FCCon_UnloadFile();
     av_log_set_level(AV_LOG_QUIET);
     if (avformat_open_input(&format, filename, NULL, NULL) < 0)
         return -1;
@@ -225,12 +230,6 @@ int FCCon_LoadFile(const char *filename)
     result = audio && !audio_ok ? 1 : video && !video_ok ? 2 : 0;
     file_loaded = 1;
     return result;
-}
-
-void FCCon_UnloadFile(void)
-{
-    file_loaded = file_playing = 0;
-    file_length_ms = file_base_ms = 0;
 }
 
 int FCCon_StartFile(void)
