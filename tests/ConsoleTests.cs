@@ -165,13 +165,20 @@ namespace FileCam_Console.Tests
         }
 
         [Test]
-        public void LoadsAMediaFileAndRefusesAnUnsupportedOne()
+        public void LoadsAMediaFileWarnsOfAHalfSupportedOneAndRefusesAnUnsupportedOne()
         {
             Open();
             Drop(MakeWav(2));
             Assert.AreEqual("0:00 / 0:02", Get<Label>("lblPlayTime").Text);
             Assert.IsTrue(Get<Button>("btnPlay").Enabled);
             Assert.IsTrue(Get<PictureBox>("pbScrubber").Enabled);
+
+            // Half supported: a message, then loaded as the rest of the file allows.
+            string avi = MakeAviWithUndecodableVideo(3);
+            Drop(avi);
+            Assert.That(messages, Has.Some.StartsWith("The video in the file " + avi + " is not a supported format."));
+            Assert.AreEqual("0:00 / 0:03", Get<Label>("lblPlayTime").Text);
+            Assert.IsTrue(Get<Button>("btnPlay").Enabled);
 
             string text = Path.Combine(hardware, "notes.txt");
             File.WriteAllText(text, "not media\n");
@@ -357,27 +364,71 @@ namespace FileCam_Console.Tests
         /// </summary>
         private string MakeWav(int seconds)
         {
-            string path = Path.Combine(hardware, "clip" + seconds + ".wav");
-            int samples = 8000 * seconds;
-            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            return WriteMedia("clip" + seconds + ".wav", Chunk("RIFF", "WAVE", PcmFormat(), Silence(seconds)));
+        }
+
+        /// <summary>
+        /// An AVI file of the given length: MakeWav's audio beside a 16x16 video stream whose
+        /// codec "XXXX" has no decoder.
+        /// </summary>
+        private string MakeAviWithUndecodableVideo(int seconds)
+        {
+            byte[] videoHeader = Chunk("LIST", "strl",
+                Chunk("strh", "vidsXXXX", new[] { 0, 0, 0, 1, 1, 0, seconds, 0, 0, 0, 0, 0 }),
+                Chunk("strf", new[] { 40, 16, 16, 1 | 24 << 16 }, "XXXX", new[] { 0, 0, 0, 0, 0 }));
+            byte[] audioHeader = Chunk("LIST", "strl",
+                Chunk("strh", "auds\0\0\0\0", new[] { 0, 0, 0, 1, 8000, 0, 8000 * seconds, 0, 0, 1, 0, 0 }),
+                PcmFormat("strf"));
+            byte[] mainHeader = Chunk("avih", new[] { 1000000, 0, 0, 0, seconds, 0, 2, 0, 0, 0, 0, 0, 0, 0 });
+            return WriteMedia("clip" + seconds + ".avi", Chunk("RIFF", "AVI ",
+                Chunk("LIST", "hdrl", mainHeader, videoHeader, audioHeader),
+                Chunk("LIST", "movi", Silence(seconds, "01wb"))));
+        }
+
+        private static byte[] PcmFormat(string id = "fmt ")
+        {
+            return Chunk(id, new[] { 1 | 1 << 16, 8000, 8000, 1 | 8 << 16 });
+        }
+
+        private static byte[] Silence(int seconds, string id = "data")
+        {
+            return Chunk(id, Enumerable.Repeat((byte)128, 8000 * seconds).ToArray());
+        }
+
+        /// <summary>
+        /// A RIFF chunk: its id, its length, then its parts (four-character codes, ints or bytes).
+        /// </summary>
+        private static byte[] Chunk(string id, params object[] parts)
+        {
+            MemoryStream body = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(body);
+            foreach (object part in parts)
             {
-                writer.Write("RIFF".ToCharArray());
-                writer.Write(36 + samples);
-                writer.Write("WAVEfmt ".ToCharArray());
-                writer.Write(16);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(8000);
-                writer.Write(8000);
-                writer.Write((short)1);
-                writer.Write((short)8);
-                writer.Write("data".ToCharArray());
-                writer.Write(samples);
-                for (int i = 0; i < samples; i++)
+                if (part is string)
                 {
-                    writer.Write((byte)128);
+                    writer.Write(((string)part).ToCharArray());
+                }
+                else if (part is int[])
+                {
+                    Array.ForEach((int[])part, writer.Write);
+                }
+                else
+                {
+                    writer.Write((byte[])part);
                 }
             }
+            MemoryStream chunk = new MemoryStream();
+            BinaryWriter header = new BinaryWriter(chunk);
+            header.Write(id.ToCharArray());
+            header.Write((int)body.Length);
+            header.Write(body.ToArray());
+            return chunk.ToArray();
+        }
+
+        private string WriteMedia(string name, byte[] content)
+        {
+            string path = Path.Combine(hardware, name);
+            File.WriteAllBytes(path, content);
             return path;
         }
     }
