@@ -38,9 +38,10 @@ namespace FileCam_Console
             XmlSerializer serializer = new XmlSerializer (typeof (PersistedSetup));
 		    PersistedSetup ps;
 
-            TextReader reader = new StreamReader(VDMP_SETUP_FILENAME);
-            ps = (PersistedSetup)serializer.Deserialize(reader);
-            reader.Close();
+            using (TextReader reader = new StreamReader(VDMP_SETUP_FILENAME))
+            {
+                ps = (PersistedSetup)serializer.Deserialize(reader);
+            }
 
             // Saved values are combo indices that include the "None" entry. An index past the
             // current list falls back to 0, which is "None".
@@ -94,6 +95,7 @@ namespace FileCam_Console
 
                         Cameras = (string[])rkDalmevelSetup.GetValue("Cameras");
                         Microphones = (string[])rkDalmevelSetup.GetValue("Microphones");
+                        rkDalmevelSetup.Close();
 
                         // A name that is not in the list gives -1, which is turned into "None".
                         ps.cameraSelection = comboWebcams.Items.IndexOf(Cameras[iCurrentCamera]);
@@ -164,8 +166,8 @@ namespace FileCam_Console
             catch (Exception)
             {
                 // Something bad happened, just write default values.
-                comboWebcams.SelectedIndex = 1;
-                comboMicrophone.SelectedIndex = 1;
+                comboWebcams.SelectedIndex = Math.Min(1, comboWebcams.Items.Count - 1);
+                comboMicrophone.SelectedIndex = Math.Min(1, comboMicrophone.Items.Count - 1);
             }
         }
 
@@ -299,7 +301,7 @@ namespace FileCam_Console
             // device is chosen.
             if (comboWebcams.SelectedIndex > 0 || comboMicrophone.SelectedIndex > 0)
             {
-                if (liveState == LiveState.NotLive) Unplug();
+                if (liveState == LiveState.Live) Unplug();
 
                 GoLive();
             }
@@ -355,8 +357,9 @@ namespace FileCam_Console
         /// mainInstance means the form has already disconnected, and the signal is ignored.
         /// </summary>
         private static void webcamSignaledDisconnect() {
-            if (null != mainInstance) {
-                mainInstance.Invoke(webcamDisconnectDelegate, mainInstance);
+            Console instance = mainInstance;
+            if (null != instance) {
+                instance.Invoke(webcamDisconnectDelegate, instance);
             }
         }
 
@@ -464,7 +467,7 @@ namespace FileCam_Console
             Backend.Unplug();
             Enabled = true;
             Invalidate();
-            // Clearing the live state lets the next device change unplug and go live again.
+            // Clearing the live state tells the next device change that nothing is live to unplug.
             liveState = LiveState.NotLive;
         }
 

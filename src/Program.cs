@@ -38,6 +38,7 @@ namespace FileCam_Console
                         RegistryKey DalmevelVersion = Registry.CurrentUser.OpenSubKey("Software\\Dalmevel\\Dalmevel Desktop\\2.0");
                         if (DalmevelVersion != null)
                         {
+                            DalmevelVersion.Close();
                             Application.EnableVisualStyles();
                             Application.SetCompatibleTextRenderingDefault(false);
                             // Blocks until the Console form closes, so the mutex stays held for

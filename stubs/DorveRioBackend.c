@@ -170,8 +170,11 @@ static int still_plugged(const char *file, const device_list *scanned, unsigned 
         && strcmp(scanned->names[index], now.names[index]) == 0;
 }
 
+/* Devices that are live stay held until FCCon_Unplug releases them. */
 int FCCon_GoLive(unsigned video, unsigned audio)
 {
+    if (live)
+        return 1;
     if (!still_plugged("video-devices", &video_devices, video)
         || !still_plugged("audio-devices", &audio_devices, audio))
         return 1;

@@ -154,8 +154,12 @@ namespace FileCam_Console.Tests
             WriteDevices("video-devices", "Cam X", "Caméra intégrée");
             Webcams.SelectedIndex = 2;
             Assert.AreEqual(LiveState.Live, Get<LiveState>("liveState"));
+            // Another choice while live unplugs the live devices before going live again.
+            Microphones.SelectedIndex = 1;
+            Assert.AreEqual(LiveState.Live, Get<LiveState>("liveState"));
             Assert.IsEmpty(messages);
 
+            Microphones.SelectedIndex = 0;
             Webcams.SelectedIndex = 0;
             Assert.AreEqual(LiveState.NotLive, Get<LiveState>("liveState"));
 
