@@ -74,10 +74,10 @@ namespace FileCam_Console
         public static extern void StartFileScrub();
 
         /// <summary>
-        /// Takes a percentage of the file length, not a time in seconds.
+        /// Takes a position in thousandths of the file length, not a time in seconds.
         /// </summary>
         [DllImport(DllName, EntryPoint = "FCCon_ScrubTo", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern void FileScrubTo(uint percentage);
+        public static extern void FileScrubTo(uint thousandths);
 
         [DllImport(DllName, EntryPoint = "FCCon_EndScrub", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern void EndFileScrub();
@@ -86,11 +86,11 @@ namespace FileCam_Console
         public static extern void StopFile();
 
         /// <summary>
-        /// Reports position and length in whole seconds together with the played fraction as a
-        /// percentage.
+        /// Reports position and length in whole seconds together with the played fraction in
+        /// thousandths.
         /// </summary>
         [DllImport(DllName, EntryPoint = "FCCon_GetFileTime", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern void GetFileTime(out uint currSeconds, out uint totalSeconds, out uint percentage);
+        public static extern void GetFileTime(out uint currSeconds, out uint totalSeconds, out uint thousandths);
 
         // Helpers
         static private string IntPtrToString(IntPtr ptr)
