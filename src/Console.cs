@@ -473,20 +473,20 @@ namespace FileCam_Console
 
         private void updateTime(Label target, Button stopButton)
         {
-            uint totalSec = 0;
+            uint playTime = 0;
             uint totalTime = 0;
             uint relativeTime = 0;
             
-            Backend.GetFileTime(out totalSec, out totalTime, out relativeTime);
+            Backend.GetFileTime(out playTime, out totalTime, out relativeTime);
             if (scrubDrag) {
                 // While dragging, the displayed time follows the knob rather than playback:
                 // totalTime * offset / range. Example: totalTime 300 s, offset 238 of a 476 range
                 // gives 150 s, shown as 2:30.
-                totalSec = (uint)(totalTime * ScrubberXOffset) / (uint)ScrubberRange;
+                playTime = (uint)(totalTime * ScrubberXOffset) / (uint)ScrubberRange;
             }
 
-            uint playMinutes = totalSec / 60;
-            uint playSeconds = totalSec % 60u;
+            uint playMinutes = playTime / 60;
+            uint playSeconds = playTime % 60;
             uint totalMinutes = totalTime / 60;
             uint totalSeconds = totalTime % 60;
 
