@@ -441,18 +441,13 @@ namespace FileCam_Console
                 else
                     --nAudioDeviceIndex;
 
-            string errMessage = "";
             int result = Backend.GoLive(nVideoDeviceIndex, nAudioDeviceIndex);
-                if (result != 0)
-                {
-                errMessage = "Error occurred when connecting to devices";
-            }
 
             Cursor = oldCursor;
 
             if (result != 0)
             {
-                MessageBox.Show(errMessage, "Connection Failed, the webcam or audio device may not be supported.");
+                MessageBox.Show("Error occurred when connecting to devices", "Connection Failed, the webcam or audio device may not be supported.");
 
                 panelDevices.Enabled = true;
                 }
